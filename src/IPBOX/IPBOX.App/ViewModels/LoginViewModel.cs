@@ -2,10 +2,10 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using CommunityToolkit.Mvvm.ComponentModel;
-using Eonevpn.Core.API;
-using Eonevpn.Core.Security;
-using Eonevpn.Core.UiActions;
-using Eonevpn.Core.Utils;
+using Telsavex.Core.API;
+using Telsavex.Core.Security;
+using Telsavex.Core.UiActions;
+using Telsavex.Core.Utils;
 using IPBOX.App.Views;
 
 namespace IPBOX.App.ViewModels

@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using Eonevpn.Core.API;
-using Eonevpn.Core.API.ApiModels;
-using Eonevpn.Core.Utils;
+using Telsavex.Core.API;
+using Telsavex.Core.API.ApiModels;
+using Telsavex.Core.Utils;
 using IPBOX.App.Views;
 using System;
 using System.Threading.Tasks;

@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using Eonevpn.Core.Security;
-using Eonevpn.Core.Services;
-using Eonevpn.Core.Utils;
+using Telsavex.Core.Security;
+using Telsavex.Core.Services;
+using Telsavex.Core.Utils;
 using IPBOX.App.Navigation;
 using IPBOX.App.Views;
 using System;

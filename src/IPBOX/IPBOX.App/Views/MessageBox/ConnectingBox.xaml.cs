@@ -1,5 +1,5 @@
-using Eonevpn.Core.Services;
-using Eonevpn.Core.Utils;
+using Telsavex.Core.Services;
+using Telsavex.Core.Utils;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
