@@ -10,7 +10,7 @@ using IPBOX.App.Views;
 
 namespace IPBOX.App.ViewModels
 {
-    public class LoginViewModel : ObservableObject
+    public class LoginViewModel : ObservableObject, IDisposable
     {
         private readonly AuthClient _authClient;
 

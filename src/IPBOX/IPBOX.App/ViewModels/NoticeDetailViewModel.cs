@@ -11,7 +11,7 @@ using System.Windows.Input;
 
 namespace IPBOX.App.ViewModels
 {
-    public class NoticeDetailViewModel : ObservableObject
+    public class NoticeDetailViewModel : ObservableObject, IDisposable
     {
         private bool _disposed;
 

@@ -98,7 +98,7 @@ namespace IPBOX.App.ViewModels
 
             if (Application.Current.MainWindow is IPBOX.App.Views.MainWindow main)
             {
-                await main.NavigateToPage(new SettingView(), isLeft: false);
+                await main.NavigateToPage(new SettingView(), isBackward: false);
             }
         }
         /// <summary>

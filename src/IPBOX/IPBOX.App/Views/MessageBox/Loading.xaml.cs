@@ -33,9 +33,9 @@ namespace IPBOX.App.Views.MessageBox
             self.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
 
             if (show)
-                self._spin?.Begin();
+                self._spin?.Begin(self, true);
             else
-                self._spin?.Stop();
+                self._spin?.Stop(self);
         }
     }
 }

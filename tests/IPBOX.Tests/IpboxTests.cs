@@ -1,10 +1,11 @@
+using IPBOX.App.ViewModels;
 using System.Net.Http;
 using Telsavex.Core.API;
 using Telsavex.Core.Security;
 using Telsavex.Core.Services;
 using Telsavex.Core.Utils;
 
-public class CoreTests : IClassFixture<StandIns>
+public class IpboxTests : IClassFixture<StandIns>
 {
     [Fact]
     public async Task Login_saves_the_tokens_and_a_refused_login_throws_UnauthorizedAccessException()
@@ -41,13 +42,43 @@ public class CoreTests : IClassFixture<StandIns>
     }
 
     [Fact]
-    public async Task A_service_detail_carries_what_the_dial_needs()
+    public async Task The_service_list_loads_the_first_page_then_more_until_the_total()
     {
-        using var services = new ServiceClient();
-        var detail = (await services.FetchServiceDetail("SUB-1002")).Data!;
-        Assert.Equal("vpn2.ipbox.test", detail.ServerAddress);
-        Assert.Equal("demo-1002", detail.VpnId);
-        Assert.True(detail.IsUsed);
+        using var list = new ServiceViewModel();
+        await list.LoadServices(page: 1, pageSize: 2);
+        Assert.Equal(new[] { "SUB-1001", "SUB-1002" }, list.Services.Select(s => s.SubId));
+
+        await list.LoadServicesMore();
+        await list.LoadServicesMore();
+        Assert.Equal(new[] { "SUB-1001", "SUB-1002", "SUB-1003" }, list.Services.Select(s => s.SubId));
+        Assert.False(list.Services[2].IsUsed);
+        Assert.False(list.IsLoading || list.IsMoreLoading);
+    }
+
+    [Fact]
+    public async Task The_notice_list_loads_pages_with_formatted_dates()
+    {
+        using var list = new NoticeViewModel();
+        await list.LoadNotices(page: 1, pageSize: 2);
+        await list.LoadNoticesMore();
+        await list.LoadNoticesMore();
+
+        Assert.Equal(new int?[] { 3, 2, 1 }, list.Notices.Select(n => n.No));
+        Assert.Equal("2026-11-20", list.Notices[0].RegDate);
+    }
+
+    [Fact]
+    public void Saved_login_options_come_back_in_the_settings_page()
+    {
+        SecureSettings.Update(s => { s.IsRememberId = true; s.IsAutoLogin = false; });
+        var settings = new SettingViewModel(null!);
+        Assert.True(settings.IsRememberId);
+        Assert.False(settings.IsAutoLogin);
+
+        SecureSettings.Update(s => { s.IsRememberId = false; s.IsAutoLogin = true; });
+        settings = new SettingViewModel(null!);
+        Assert.False(settings.IsRememberId);
+        Assert.True(settings.IsAutoLogin);
     }
 
     [Fact]
@@ -68,17 +99,23 @@ public class CoreTests : IClassFixture<StandIns>
     }
 
     [Fact]
-    public async Task Connect_then_disconnect_raises_the_state_event_each_time()
+    public async Task A_service_detail_dials_its_server_and_follows_connect_and_disconnect()
     {
+        using var detail = new ServiceDetailViewModel("SUB-1002", null!);
+        await detail.LoadService();
+        var service = detail.Service!;
+        Assert.Equal("vpn2.ipbox.test", service.ServerAddress);
+
         var states = new List<bool>();
         VpnConnection.Instance.ConnectionChanged += (_, connected) => states.Add(connected);
+        detail.SubscribeEvents();
 
-        Assert.True(await VpnConnection.Instance.ConnectAsync("vpn1.ipbox.test", "demo-1001", "k3y-1001"));
-        Assert.True(VpnConnection.Instance.IsConnected);
+        Assert.True(await VpnConnection.Instance.ConnectAsync(service.ServerAddress, service.VpnId, service.VpnPassword));
+        Assert.True(detail.IsConnected);
         Assert.True(await VpnConnection.Instance.DisconnectAsync());
-
-        Assert.False(VpnConnection.Instance.IsConnected);
+        Assert.False(detail.IsConnected);
         Assert.Equal(new[] { true, false }, states);
+        detail.UnSubscribeEvents();
     }
 
     [Fact]
