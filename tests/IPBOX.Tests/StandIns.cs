@@ -8,13 +8,13 @@ using Telsavex.Core.Security;
 /// </summary>
 public sealed class StandIns : IAsyncLifetime
 {
+    private readonly string _folder = Directory.CreateTempSubdirectory("ipbox-tests").FullName;
     private WebApplication? _server;
 
     public async Task InitializeAsync()
     {
-        var folder = Directory.CreateTempSubdirectory("ipbox-tests").FullName;
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-        Environment.SetEnvironmentVariable("TMPDIR", folder);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", _folder);
+        Environment.SetEnvironmentVariable("TMPDIR", _folder);
 
         _server = StubServer.Create("http://127.0.0.1:0");
         await _server.StartAsync();
@@ -29,5 +29,9 @@ public sealed class StandIns : IAsyncLifetime
         await auth.Login("demo", "demo1234");
     }
 
-    public async Task DisposeAsync() => await _server!.StopAsync();
+    public async Task DisposeAsync()
+    {
+        await _server!.StopAsync();
+        Directory.Delete(_folder, recursive: true);
+    }
 }

@@ -1,10 +1,8 @@
-using CommunityToolkit.Mvvm.ComponentModel;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Telsavex.Core.API;
 using Telsavex.Core.API.ApiModels;
-using Telsavex.Core.Utils;
 
 namespace IPBOX.App.ViewModels
 {
@@ -15,82 +13,20 @@ namespace IPBOX.App.ViewModels
         public bool IsUsed { get; set; }
     }
 
-    public class ServiceViewModel : ObservableObject, IDisposable
+    public class ServiceViewModel : PagedListViewModel<ServiceItem, ServiceItemModel>, IDisposable
     {
         private readonly ServiceClient _serviceClient = new ServiceClient();
-        private int _page;
-        private int _pageSize;
-        private int _totalCount;
 
-        public ObservableCollection<ServiceItemModel> Services { get; } = new ObservableCollection<ServiceItemModel>();
+        public ObservableCollection<ServiceItemModel> Services => Items;
 
-        private bool _isLoading;
-        public bool IsLoading
-        {
-            get => _isLoading;
-            set => SetProperty(ref _isLoading, value);
-        }
+        public Task LoadServices(int page, int pageSize) => LoadFirstPage(page, pageSize);
 
-        private bool _isMoreLoading;
-        public bool IsMoreLoading
-        {
-            get => _isMoreLoading;
-            set => SetProperty(ref _isMoreLoading, value);
-        }
+        public Task LoadServicesMore() => LoadNextPage();
 
-        /// <summary>
-        /// 첫 페이지를 불러옵니다.
-        /// </summary>
-        public async Task LoadServices(int page, int pageSize)
-        {
-            IsLoading = true;
-            try
-            {
-                var response = await _serviceClient.FetchServices(page, pageSize);
-                Services.Clear();
-                AddPage(response, page, pageSize);
-            }
-            catch (Exception ex)
-            {
-                LogManager.Instance.Log("Error loading services: " + ex.Message);
-            }
-            finally
-            {
-                IsLoading = false;
-            }
-        }
+        protected override Task<ListRoot<ServiceItem>> Fetch(int page, int pageSize) => _serviceClient.FetchServices(page, pageSize);
 
-        /// <summary>
-        /// 스크롤이 끝에 닿으면 다음 페이지를 불러옵니다. 전체를 다 받았으면 하지 않습니다.
-        /// </summary>
-        public async Task LoadServicesMore()
-        {
-            if (_pageSize == 0 || Services.Count >= _totalCount)
-                return;
-
-            IsMoreLoading = true;
-            try
-            {
-                AddPage(await _serviceClient.FetchServices(_page + 1, _pageSize), _page + 1, _pageSize);
-            }
-            catch (Exception ex)
-            {
-                LogManager.Instance.Log("Error loading more services: " + ex.Message);
-            }
-            finally
-            {
-                IsMoreLoading = false;
-            }
-        }
-
-        private void AddPage(ListRoot<ServiceItem> response, int page, int pageSize)
-        {
-            _page = page;
-            _pageSize = pageSize;
-            _totalCount = response.TotalCount;
-            foreach (var service in response.Data ?? new())
-                Services.Add(new ServiceItemModel { SubId = service.SubId, ServiceName = service.ServiceName, IsUsed = service.IsUsed });
-        }
+        protected override ServiceItemModel ToItem(ServiceItem service) =>
+            new ServiceItemModel { SubId = service.SubId, ServiceName = service.ServiceName, IsUsed = service.IsUsed };
 
         public void Dispose()
         {
