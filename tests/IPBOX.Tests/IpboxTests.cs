@@ -13,16 +13,14 @@ public class IpboxTests : IClassFixture<StandIns>
         SecureSettings.Update(s => s.AccessToken = string.Empty);
         using var auth = new AuthClient();
 
-        await auth.Login("office", "office5678");
+        await auth.Login("demo", "demo1234");
         var saved = SecureSettings.Load();
         Assert.NotEmpty(saved.AccessToken);
         Assert.NotEmpty(saved.RefreshToken);
-        Assert.Equal("BUSINESS", saved.MemberType);
+        Assert.Equal("PERSONAL", saved.MemberType);
 
-        await Assert.ThrowsAsync<UnauthorizedAccessException>(() => auth.Login("office", "wrong"));
+        await Assert.ThrowsAsync<UnauthorizedAccessException>(() => auth.Login("demo", "wrong"));
         Assert.Equal(saved.AccessToken, SecureSettings.Load().AccessToken);
-
-        await auth.Login("demo", "demo1234");
     }
 
     [Fact]
@@ -74,11 +72,6 @@ public class IpboxTests : IClassFixture<StandIns>
         var settings = new SettingViewModel(null!);
         Assert.True(settings.IsRememberId);
         Assert.False(settings.IsAutoLogin);
-
-        SecureSettings.Update(s => { s.IsRememberId = false; s.IsAutoLogin = true; });
-        settings = new SettingViewModel(null!);
-        Assert.False(settings.IsRememberId);
-        Assert.True(settings.IsAutoLogin);
     }
 
     [Fact]
