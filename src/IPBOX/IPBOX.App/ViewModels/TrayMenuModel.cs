@@ -195,7 +195,7 @@ namespace IPBOX.App.ViewModels
                     app.TrayMenu.Hide();
             });
 
-            Process.Start(SecureSettings.Options.HomeURL ?? "");
+            Process.Start(new ProcessStartInfo(SecureSettings.Options.HomeURL ?? "") { UseShellExecute = true });
         }
     }
 }

@@ -46,6 +46,7 @@ namespace IPBOX.App.Views
         {
             // 이벤트 구독 해제(가장 흔한 누수 원인!)
             this.Unloaded -= ServiceDetailView_Unloaded;
+            this.Loaded -= ServiceDetailView_Loaded;
 
             _vm?.UnSubscribeEvents();
 

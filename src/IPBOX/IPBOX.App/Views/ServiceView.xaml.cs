@@ -50,8 +50,7 @@ namespace IPBOX.App.Views
                 if (!serviceItem.IsUsed)
                     return;
 
-                if(_serviceDetailView == null)
-                    _serviceDetailView = new ServiceDetailView(serviceItem.SubId);
+                _serviceDetailView = new ServiceDetailView(serviceItem.SubId);
 
                 await mainWindow.NavigateToPage(_serviceDetailView, false);
             }

@@ -23,7 +23,7 @@ namespace Telsavex.Core.Security
     /// </summary>
     public class AppOptions
     {
-        public string HomeURL { get; set; } = string.Empty;
+        public string HomeURL { get; set; } = "https://homepage.example";
         public string ApiUrl { get; set; } = "http://127.0.0.1:5080";
         public string Rasdial { get; set; } = "rasdial";
     }

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
@@ -43,9 +44,9 @@ namespace Telsavex.Core.Services
             {
                 _dial?.Kill();
             }
-            catch (InvalidOperationException)
+            catch (Exception ex) when (ex is InvalidOperationException || ex is Win32Exception)
             {
-                // 연결 시도가 이미 끝남
+                // 연결 시도가 이미 끝났거나 끝나는 중
             }
 
             bool isSuccess = await Rasdial($"{EntryName} /DISCONNECT", isDial: false);

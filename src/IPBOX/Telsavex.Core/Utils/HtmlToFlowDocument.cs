@@ -106,7 +106,7 @@ namespace Telsavex.Core.Utils
                     if (Uri.TryCreate(node.GetAttributeValue("href", string.Empty), UriKind.Absolute, out var uri))
                     {
                         link.NavigateUri = uri;
-                        link.RequestNavigate += (_, e) => Process.Start(e.Uri.AbsoluteUri);
+                        link.RequestNavigate += (_, e) => Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
                     }
                     span = link;
                     break;

@@ -64,7 +64,7 @@ namespace IPBOX.App.Views.Fragments
 
         private void HomePageLink_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start(Telsavex.Core.Security.SecureSettings.Options.HomeURL ?? "");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Telsavex.Core.Security.SecureSettings.Options.HomeURL ?? "") { UseShellExecute = true });
         }
     }
 }
