@@ -14,7 +14,6 @@ namespace IPBOX.App.Views
         private readonly LoginViewModel _loginViewModel;
         private int                     _dimCount=0;
 
-        //
         public LoginWindow()
         {
             InitializeComponent();
@@ -144,11 +143,11 @@ namespace IPBOX.App.Views
 
         private async void LoginButton_Click(object sender,RoutedEventArgs e)
         {
-            string userId = UserIdBox.Text.Trim()??string.Empty;
-            string password=PasswordBox.Password.Trim()??string.Empty;
-            bool   isAutoConnection = AutoLoginCheck.IsChecked??false;
+            string userId = UserIdBox.Text.Trim();
+            string password=PasswordBox.Password.Trim();
+            bool   isAutoLogin      = AutoLoginCheck.IsChecked??false;
             bool   isRememberId     = RememberIdCheck.IsChecked??false;
-            await _loginViewModel?.Login(userId,password,isRememberId,isAutoConnection);
+            await _loginViewModel?.Login(userId,password,isRememberId,isAutoLogin);
         }
 
         private void LoginView_KeyDown(object sender,System.Windows.Input.KeyEventArgs e)
@@ -160,7 +159,7 @@ namespace IPBOX.App.Views
             }
         }
 
-        private void HomePageLink_MouseLeftButtonDown(object sender,RoutedEventArgs e)
+        private void HomePageLink_Click(object sender,RoutedEventArgs e)
         {
             // 브라우저에서 URL 열기
             Process.Start(new ProcessStartInfo("https://homepage.example"));
