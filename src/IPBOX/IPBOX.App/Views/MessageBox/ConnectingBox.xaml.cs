@@ -34,11 +34,11 @@ namespace IPBOX.App.Views.MessageBox
             Left = owner.Left + (owner.ActualWidth - ActualWidth) / 2;
             Top = owner.Top + (owner.ActualHeight - ActualHeight) / 2;
         }
-        private async void Confirm_Click(object sender, RoutedEventArgs e)
+        private async void Cancel_Click(object sender, RoutedEventArgs e)
         {
             await Task.Run(async () =>
             {
-                bool isSuccess = await VpnConnection.Instance.DisconnectAsync();
+                await VpnConnection.Instance.DisconnectAsync();
             });
         }
         public void Close_Box()
