@@ -54,7 +54,7 @@ namespace IPBOX.App.Views
             e.Handled = true;
         }
 
-        private async void ScrollService_Change(object sender, ScrollChangedEventArgs e)
+        private async void ScrollNotice_Change(object sender, ScrollChangedEventArgs e)
         {
             if (e.ExtentHeightChange != 0 || e.ViewportHeightChange != 0) return;
             if (sender is not ScrollViewer scroll) return;

@@ -9,13 +9,13 @@ namespace IPBOX.App.Views.Fragments
 {
     public partial class ControlPanel : UserControl
     {
-        ControlPanelModel _mv;
+        ControlPanelModel _vm;
         public ControlPanel()
         {
             InitializeComponent();
              
-            _mv = new(new DialogService());
-            DataContext = _mv;
+            _vm = new(new DialogService());
+            DataContext = _vm;
         }
 
         /// <summary>
