@@ -13,7 +13,6 @@ namespace IPBOX.App.Views
 {
     public partial class MainWindow:Window
     {
-        //
         private MainViewModel _viewModel;
         private int           _dimCount=0;
 

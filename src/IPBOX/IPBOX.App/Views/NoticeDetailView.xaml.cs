@@ -8,7 +8,6 @@ namespace IPBOX.App.Views
 {
     public partial class NoticeDetailView:UserControl
     {
-        //
         private NoticeDetailViewModel _vm;
 
         public NoticeDetailView(int noticeId)

@@ -9,7 +9,6 @@ namespace IPBOX.App.Views
 {
     public partial class ServiceDetailView:UserControl
     {
-        //
         private ServiceDetailViewModel _vm;
 
         public ServiceDetailView(string subId)
