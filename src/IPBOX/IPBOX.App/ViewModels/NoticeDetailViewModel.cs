@@ -58,11 +58,11 @@ namespace IPBOX.App.ViewModels
 
                 if (responseNoticeDetailRoot.Data != null)
                 {
-                    var tempNotice = responseNoticeDetailRoot.Data;
+                    var notice = responseNoticeDetailRoot.Data;
 
-                    tempNotice.RegDate = responseNoticeDetailRoot.Data?.RegDate.ToFormat("yyyy-MM-dd");
+                    notice.RegDate = notice.RegDate.ToFormat("yyyy-MM-dd");
 
-                    Notice = tempNotice;
+                    Notice = notice;
                 }
 
                 if (RichTextBox is not null)
